@@ -1,0 +1,15 @@
+using System;
+
+namespace SharedLibrary.Model
+{
+    public class LogModel
+    {
+        /// <summary>
+        /// Column names in LogService queries must match these property names.
+        /// </summary>
+        public string Message { get; set; }
+        public string ApplicationVersion { get; set; }
+        public string MachineName { get; set; }
+        public DateTime InsertedOn { get; set; }
+    }
+}

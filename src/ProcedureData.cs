@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace SharedLibrary
+{
+    public class ProcedureData
+    {
+        /// <summary>
+        /// Subprocedures is not initialised, so a leaf node may hold null rather than an empty
+        /// list.
+        /// </summary>
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public string Link { get; set; }
+        public List<ProcedureData> Subprocedures { get; set; }
+    }
+}
