@@ -24,7 +24,7 @@ namespace SharedLibrary.Services
 
         public async Task<List<LogModel>> GetLogs()
         {
-            var query = @"SELECT message, insertedOn FROM [Licenses] ";
+            var query = @"SELECT message, insertedOn FROM [Logs] ";
 
             using (var connection = new SqlConnection(CONNECTION_STRING))
             {
