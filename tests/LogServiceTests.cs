@@ -1,0 +1,32 @@
+using System;
+using System.Threading.Tasks;
+using SharedLibrary.Services;
+using Xunit;
+
+namespace SharedLibrary.Tests
+{
+    public class LogServiceTests
+    {
+        [Fact]
+        public async Task AddedMessageComesBackFromGetLogs()
+        {
+            var message = "test " + Guid.NewGuid();
+            var logs = new LogService("test-machine", "1.0");
+
+            logs.AddLog(message);
+
+            // AddLog cannot be awaited: poll until its row shows.
+            for (int i = 0; i < 50; i++)
+            {
+                var row = (await logs.GetLogs()).Find(log => log.Message == message);
+                if (row != null)
+                {
+                    Assert.InRange(row.InsertedOn, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
+                    return;
+                }
+                await Task.Delay(100);
+            }
+            Assert.Fail("GetLogs did not return the added message");
+        }
+    }
+}
