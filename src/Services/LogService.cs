@@ -11,7 +11,7 @@ namespace SharedLibrary.Services
 {
     public class LogService
     {
-        private const string CONNECTION_STRING = "Data Source=sqlserver.example; Initial Catalog=certificateselector; User Id=<db-user>; Password=<db-password>;";
+        private static readonly string CONNECTION_STRING = Environment.GetEnvironmentVariable("SHAREDLIBRARY_CONNECTION_STRING") ?? "Data Source=sqlserver.example; Initial Catalog=certificateselector;";
 
         private string MachineName = "";
         private string ApplicationVersion = "";
