@@ -19,7 +19,7 @@ namespace SharedLibrary.Services
             MailAddress from = new MailAddress(config.Email, config.DisplayName, Encoding.UTF8);
 
             // Configure the SMTP client.
-            SmtpClient client = new SmtpClient();
+            using SmtpClient client = new SmtpClient();
 
             // Server details
             client.Host = config.Host;
@@ -34,7 +34,7 @@ namespace SharedLibrary.Services
             client.Credentials = new NetworkCredential(from.Address, config.Password);
             
             // Build the message.
-            MailMessage mailMessage = new MailMessage();
+            using MailMessage mailMessage = new MailMessage();
             mailMessage.From = from;
             // Throws if the recipient is null, empty or not a valid address, before any connection
             // is made.
