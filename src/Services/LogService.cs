@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using SharedLibrary.Model;
 using Dapper;
 using System.Data.SqlClient;
-using SharedLibrary;
 
 namespace SharedLibrary.Services
 {
@@ -60,7 +59,7 @@ namespace SharedLibrary.Services
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
