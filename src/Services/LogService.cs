@@ -29,8 +29,8 @@ namespace SharedLibrary.Services
             {
                 // Dapper matches result columns to LogModel properties by name. Only Message and
                 // InsertedOn are filled; the other properties stay null.
-                var d = await connection.QueryAsync<LogModel>(query).ConfigureAwait(false);
-                return d.ToList();
+                var logs = await connection.QueryAsync<LogModel>(query).ConfigureAwait(false);
+                return logs.ToList();
             }
         }
 
