@@ -39,7 +39,7 @@ namespace SharedLibrary.Services
             // Throws if the recipient is null, empty or not a valid address, before any connection
             // is made.
             mailMessage.To.Add(to);
-            mailMessage.BodyEncoding = Encoding.GetEncoding("utf-8");
+            mailMessage.BodyEncoding = Encoding.UTF8;
             mailMessage.IsBodyHtml = true;
             mailMessage.Subject = subject;
             mailMessage.Body = message;
