@@ -8,14 +8,14 @@ using SharedLibrary.Services;
 string recipient = args[0], message = args[1];
 await EmailSender.SendEmailAsync(recipient, "SharedLibrary example", "<p>" + WebUtility.HtmlEncode(message) + "</p>");
 
-var logs = new LogService(Environment.MachineName, "1.0");
-logs.AddLog(message);
+var logService = new LogService(Environment.MachineName, "1.0");
+logService.AddLog(message);
 // AddLog cannot be awaited: wait until GetLogs shows the message.
-var rows = await logs.GetLogs();
+var rows = await logService.GetLogs();
 for (int i = 0; i < 50 && !rows.Exists(row => row.Message == message); i++)
 {
     await Task.Delay(100);
-    rows = await logs.GetLogs();
+    rows = await logService.GetLogs();
 }
 foreach (var row in rows)
     Console.WriteLine($"{row.InsertedOn:u} {row.Message}");

@@ -11,14 +11,14 @@ namespace SharedLibrary.Tests
         public async Task AddedMessageComesBackFromGetLogs()
         {
             var message = "test " + Guid.NewGuid();
-            var logs = new LogService("test-machine", "1.0");
+            var logService = new LogService("test-machine", "1.0");
 
-            logs.AddLog(message);
+            logService.AddLog(message);
 
             // AddLog cannot be awaited: poll until its row shows.
             for (int i = 0; i < 50; i++)
             {
-                var row = (await logs.GetLogs()).Find(log => log.Message == message);
+                var row = (await logService.GetLogs()).Find(log => log.Message == message);
                 if (row != null)
                 {
                     Assert.InRange(row.InsertedOn, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
